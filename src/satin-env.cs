@@ -131,7 +131,7 @@ namespace satin_env
                     }
                 }
 
-                string satin_ini = @"program\ss.ini";
+                string satin_ini = @".\programs\ss.ini";
                 outfile.WriteLine("ini file=" + satin_ini);
                 
                 #region antivirus
