@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using Xunit;
@@ -46,10 +47,11 @@ namespace satin_env.tests
             {
                 File.Delete(Path.Combine(env.Installation, "programs", "ss.ini"));
                 env.Run();
-                Assert.Equal("ini file=not found", env.Report()[env.Report().Count - 1]);
-                Assert.Contains("teamviewer=000000000", env.Report());
-                Assert.Contains("terminal=not defined", env.Report());
-                Assert.DoesNotContain(env.Report(), line => line.StartsWith("cm") || line.StartsWith("dotnet"));
+                List<string> report = env.Report();
+                Assert.Equal("ini file=not found", report[report.Count - 1]);
+                Assert.Contains("teamviewer=000000000", report);
+                Assert.Contains("terminal=not defined", report);
+                Assert.DoesNotContain(report, line => line.StartsWith("cm") || line.StartsWith("dotnet"));
             }
         }
 
@@ -72,8 +74,9 @@ namespace satin_env.tests
             {
                 env.SetValues(StandardProfile, "<value name=\"EnableFirewall\" type=\"int\">0</value>");
                 env.Run();
-                Assert.DoesNotContain("firewall=windows", env.Report());
-                Assert.DoesNotContain(env.Report(), line => line.StartsWith("port 3351"));
+                List<string> report = env.Report();
+                Assert.DoesNotContain("firewall=windows", report);
+                Assert.DoesNotContain(report, line => line.StartsWith("port 3351"));
             }
         }
 
@@ -97,8 +100,9 @@ namespace satin_env.tests
             {
                 Directory.Delete(env.Key(@"SOFTWARE\Wow6432Node\Pervasive Software"), true);
                 env.Run();
-                Assert.Contains("pervasive=not installed", env.Report());
-                Assert.Contains("pervasive running=false", env.Report());
+                List<string> report = env.Report();
+                Assert.Contains("pervasive=not installed", report);
+                Assert.Contains("pervasive running=false", report);
 
                 string engine = Path.Combine(env.Root, "w3dbsmgr");
                 File.Copy("/bin/sleep", engine);
