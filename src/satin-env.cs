@@ -222,46 +222,48 @@ namespace satin_env
 
                 // Collapses doubled backslashes, e.g. "C:\\satin\\data" becomes "C:\satin\data".
                 satinsrc = satinsrc.Replace(@"\\", @"\");
-                string prefix = satinsrc.Substring(2);
+                string prefix = satinsrc.Length > 2 ? satinsrc.Substring(2) : "";
                 int i = prefix.IndexOf('\\');
-                prefix = prefix.Substring(0, i);
+                if (i >= 0) prefix = prefix.Substring(0, i);
 
                 outfile.WriteLine("database source=" + satinsrc);
                 #region cash manager
                 try
                 {
                     List<Dictionary<string, string>> cms = new List<Dictionary<string, string>>();
+                    Dictionary<string, string> cmCurrent = null;
                     // FileShare.ReadWrite lets this read succeed while another process holds
                     // cm.ini open for writing.
-                    StreamReader cminiFile = new StreamReader(File.Open("cm.ini", FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
-                    Dictionary<string, string> cmCurrent = null;
-                    while (!cminiFile.EndOfStream)
+                    using (StreamReader cminiFile = new StreamReader(File.Open("cm.ini", FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
                     {
-                        string line = cminiFile.ReadLine();
-                        // Any line starting with '[' after trimming opens a new section. The
-                        // header text itself is not kept, so sections are told apart only by their
-                        // cm, hotel and getid values.
-                        if (line.Trim().StartsWith("["))
+                        while (!cminiFile.EndOfStream)
                         {
-                            //new cm section
-                            if (cmCurrent != null) cms.Add(cmCurrent);
-                            cmCurrent = new Dictionary<string, string>();
-                        }
-                        else
-                        {
-                            // Splits at the first '=' only, so "cm=a=b" keeps "a=b" as the value.
-                            // The key is not trimmed, so "cm = x" stores the key "cm " and the
-                            // later lookup of "cm" fails.
-                            string[] value = line.Trim().Split(new[] { '=' }, 2); //split only 1st char
-
-                            if (value.Length == 2)                        
+                            string line = cminiFile.ReadLine();
+                            // Any line starting with '[' after trimming opens a new section. The
+                            // header text itself is not kept, so sections are told apart only by their
+                            // cm, hotel and getid values.
+                            if (line.Trim().StartsWith("["))
                             {
-                                cmCurrent.Add(value[0], value[1]);
+                                //new cm section
+                                if (cmCurrent != null) cms.Add(cmCurrent);
+                                cmCurrent = new Dictionary<string, string>();
                             }
-                        }
+                            else
+                            {
+                                // Splits at the first '=' only, so "cm=a=b" keeps "a=b" as the value.
+                                // The key is not trimmed, so "cm = x" stores the key "cm " and the
+                                // later lookup of "cm" fails.
+                                string[] value = line.Trim().Split(new[] { '=' }, 2); //split only 1st char
 
+                                if (value.Length == 2)                        
+                                {
+                                    cmCurrent.Add(value[0], value[1]);
+                                }
+                            }
+
+                        }
+                        cminiFile.Close();
                     }
-                    cminiFile.Close();
                     // The last section has no following header to close it, so it is added here.
                     // For a file with no header at all this adds null, and the lookup below then
                     // fails into the catch.
@@ -839,10 +841,10 @@ namespace satin_env
         private static string getPSQLKeyValue(string key)
         {
             // On a 64-bit OS the engine's settings are read under Wow6432Node, where the 32-bit
-            // registry view is stored. "***" is the default returned when the value is absent, and
-            // Main tests for exactly that string.
-            if (OSInfo.IsOS64Bit()) return (string)Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\Wow6432Node\\Pervasive Software\\MicroKernel Workgroup Engine\\Version 9\\Settings", key, "***");
-            else return (string)Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\Pervasive Software\\MicroKernel Workgroup Engine\\Version 9\\Settings", key, "***");
+            // registry view is stored. "***" is returned when the value or its key is absent (GetValue
+            // gives null for a missing key), and Main tests for exactly that string.
+            if (OSInfo.IsOS64Bit()) return (string)Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\Wow6432Node\\Pervasive Software\\MicroKernel Workgroup Engine\\Version 9\\Settings", key, "***") ?? "***";
+            else return (string)Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\Pervasive Software\\MicroKernel Workgroup Engine\\Version 9\\Settings", key, "***") ?? "***";
         }
 
         private static string getIniFile()

@@ -56,6 +56,19 @@ namespace satin_env.tests
         }
 
         [Fact]
+        public void ARelativeSatinFolderIsTheDatabaseSource()
+        {
+            using (SatinEnv env = new SatinEnv())
+            {
+                File.WriteAllText(Path.Combine(env.Installation, "programs", "ss.ini"), "/[MAGIC_LOGICAL_NAMES]satin=data\n");
+                env.Run();
+                List<string> report = env.Report();
+                Assert.Contains("database source=data", report);
+                Assert.Contains("dotnet version=4.7.1", report);
+            }
+        }
+
+        [Fact]
         public void ACashManagerWithoutGetidIsNotDefined()
         {
             using (SatinEnv env = new SatinEnv())
