@@ -319,8 +319,8 @@ namespace satin_env
         {
             try
             {
-                StreamReader satin_ini_file = new StreamReader(@".\programs\" + "ss" + ".ini");
-                StreamWriter satin_ini_new_file = new StreamWriter(File.Open(@".\programs\" + "ip" + ".ini", FileMode.Create));
+                StreamReader satin_ini_file = new StreamReader(@".\programs\ss.ini");
+                StreamWriter satin_ini_new_file = new StreamWriter(File.Open(@".\programs\ip.ini", FileMode.Create));
                 while (!satin_ini_file.EndOfStream)
                 {
                     string line = satin_ini_file.ReadLine();
@@ -506,7 +506,7 @@ namespace satin_env
         {
             try
             {
-                StreamReader inifile = new System.IO.StreamReader(@".\programs\" + "ss" + ".ini");
+                StreamReader inifile = new StreamReader(@".\programs\ss.ini");
                 while (!inifile.EndOfStream)
                 {
                     string line = inifile.ReadLine();
