@@ -742,14 +742,14 @@ namespace satin_env
                 if (Directory.Exists(TVfolderPath + "\\Teamviewer"))
                 {
                     DirectoryInfo d = new DirectoryInfo(TVfolderPath + "\\Teamviewer");
-                    FileSystemInfo[] fsInfoArg = d.GetFileSystemInfos("*.log");
+                    FileSystemInfo[] logs = d.GetFileSystemInfos("*.log");
 
                     // Sorts newest first by last write time, so element 0 is the most recent log.
-                    Array.Sort<FileSystemInfo>(fsInfoArg, delegate(FileSystemInfo a, FileSystemInfo b) { return b.LastWriteTime.CompareTo(a.LastWriteTime); });
+                    Array.Sort<FileSystemInfo>(logs, delegate(FileSystemInfo a, FileSystemInfo b) { return b.LastWriteTime.CompareTo(a.LastWriteTime); });
 
                     // Reads a copy of the log rather than the log itself. The copy is left in the
                     // current directory as tv.tmp.
-                    File.Copy(fsInfoArg[0].FullName, "tv.tmp", true);
+                    File.Copy(logs[0].FullName, "tv.tmp", true);
                     StreamReader sr = new StreamReader(File.Open("tv.tmp", FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
                     string record = sr.ReadToEnd();
                     sr.Close();
@@ -769,10 +769,10 @@ namespace satin_env
                         }
                         // Takes the 9 characters after "&id=" and accepts them only if all are
                         // digits. Fewer than 9 characters remaining throws and ends in the catch.
-                        string suspend = record.Substring(curpos + 4, 9);
-                        if (System.Text.RegularExpressions.Regex.IsMatch(suspend, @"^\d+$"))
+                        string id = record.Substring(curpos + 4, 9);
+                        if (System.Text.RegularExpressions.Regex.IsMatch(id, @"^\d+$"))
                         {
-                            return suspend;
+                            return id;
                         }
                     }
                 }
@@ -924,10 +924,10 @@ namespace satin_env
         {
             if (parentKey != null)
             {
-                var subkey = Convert.ToString(parentKey.GetValue("Install"));
+                var install = Convert.ToString(parentKey.GetValue("Install"));
                 // Only subkeys whose Install value is "1" count, so installs that are present but
                 // flagged off are ignored.
-                if (subkey == "1")
+                if (install == "1")
                 {
                     var strVersion = Convert.ToString(parentKey.GetValue("Version"));
                     if (string.IsNullOrEmpty(strVersion))
