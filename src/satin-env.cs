@@ -262,7 +262,6 @@ namespace satin_env
                             }
 
                         }
-                        cminiFile.Close();
                     }
                     // The last section has no following header to close it, so it is added here.
                     // For a file with no header at all this adds null, and the lookup below then
